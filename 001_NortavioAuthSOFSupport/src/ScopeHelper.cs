@@ -147,7 +147,7 @@ public static bool IsValidLaunchScope(
                                                  .TryParse(scopeTokens.Value);
             if (!scopeValidity.HasValue)
             {
-                error = scopeValidity.ErrorMessage;
+                error = scopeValidity.ToString();
                 smartLaunchScopeExpression = null;
                 return false;
             }

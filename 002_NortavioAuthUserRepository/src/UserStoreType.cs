@@ -12,7 +12,7 @@ public enum UserStoreType
 
     /// <summary>
     /// Use SqlServer UserStore / RoleStore / UserManager implementation.
-    /// Connection string to be set by convention as "ConnectionStrings:Users" in configurations.
+    /// Connection string to be set as "UserStore:SqlServer:ConnectionString" in configurations.
     /// </summary>
     SqlServer
 }

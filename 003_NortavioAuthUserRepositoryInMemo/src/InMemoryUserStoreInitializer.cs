@@ -58,16 +58,18 @@ namespace Nortavio.Auth.UserRepository.InMemory
                 // but not the remaining users.
                 foreach (var userConfig in _config.AllowedUsers)
                 {
-                    // Id equals the username, so a duplicate username fails creation and is only
-                    // logged.
+                    // Id equals the username, which the user validator takes for the same user, so
+                    // a duplicate username is refused here and is only logged.
                     var user = new FhirUser(userConfig.Username)
                     {
                         Id = userConfig.Username
                     };
 
                     IdentityResult result;
+                    if (_userManager.Users.Any(u => u.Id == user.Id))
+                        result = IdentityResult.Failed(_userManager.ErrorDescriber.DuplicateUserName(user.Id));
                     // Null or empty password creates a user that cannot sign in by password.
-                    if (userConfig.Password.IsNullOrEmpty())
+                    else if (userConfig.Password.IsNullOrEmpty())
                         result = await _userManager.CreateAsync(user);
                     else
                         result = await _userManager.CreateAsync(user, userConfig.Password);
