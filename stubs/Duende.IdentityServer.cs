@@ -10,7 +10,7 @@ namespace Duende.IdentityServer.Models
     {
         public ApiScope(string name) => Name = name;
 
-        public string Name { get; set; }
+        public string Name { get; }
     }
 }
 
@@ -23,7 +23,7 @@ namespace Duende.IdentityServer.Validation
     {
         public ParsedScopeValue(string rawValue) => ParsedName = rawValue;
 
-        public string ParsedName { get; set; }
+        public string ParsedName { get; }
     }
 }
 
