@@ -284,19 +284,19 @@ public static bool IsValidLaunchScope(
             // This copy puts the single actions first in the result and never changes the caller's
             // list.
             List<string> generateSmartActions = actions.ToList();
-            // lst1 is only read here, so the first round starts from the full input.
-            List<string> lst1 = actions;
-            List<string> lst2 = new List<string>();
+            // previousRound is only read here, so the first round starts from the full input.
+            List<string> previousRound = actions;
+            List<string> currentRound = new List<string>();
 
             // indicate length of the combination. for example, if Create and Read are combined,
             // this length would be 2
-            for (int Loop = 0; Loop < level; Loop++)
+            for (int round = 0; round < level; round++)
             {
-                // iterate actions. Both lst1 and actions contain the full list at the very beginning
-                foreach (var first in lst1)
+                // iterate actions. Both previousRound and actions contain the full list at the very beginning
+                foreach (var first in previousRound)
                 {
                     // if we are at the root, and this action is not one of the valid SMART actions
-                    if (Loop == 0 && !_validSmartActions.Contains(first))
+                    if (round == 0 && !_validSmartActions.Contains(first))
                     {
                         // we cannot continue, because we don't understand whether it's combinable because it's not wholly understood action
                         // example of problematic input: crx
@@ -312,18 +312,18 @@ public static bool IsValidLaunchScope(
                         // example: combining read (r) and create (c) is okay, but combining create (c) and create (c) is definitely not
                         if (!first.EndsWith(item))
                         {
-                            lst2.Add(first + item);
+                            currentRound.Add(first + item);
                         }
                     }
                 }
 
                 // Each round's combinations are one letter longer than the last. A round that
                 // builds nothing leaves every later round empty.
-                generateSmartActions.AddRange(lst2);
-                // This is copied before lst2 is replaced, so the next round iterates this round's
-                // results.
-                lst1 = lst2.ToList();
-                lst2 = new List<string>();
+                generateSmartActions.AddRange(currentRound);
+                // This is copied before currentRound is replaced, so the next round iterates this
+                // round's results.
+                previousRound = currentRound.ToList();
+                currentRound = new List<string>();
             }
 
             return generateSmartActions;

@@ -14,19 +14,19 @@ public static class Lexer
     /// If patient (context claim) is found, and a "/" follows it, this static TextParser returns true  for that individual character
     /// </summary>
     public static readonly TextParser<string> Patient = Span.Regex(@"patient(?=[/])")
-                               .Select(create => create.ToStringValue());
+                               .Select(level => level.ToStringValue());
 
     /// <summary>
     /// If user (context claim) is found, and a "/" follows it, this static TextParser returns true  for that individual character
     /// </summary>
     public static readonly TextParser<string> User = Span.Regex(@"user(?=[/])")
-                               .Select(create => create.ToStringValue());
+                               .Select(level => level.ToStringValue());
 
     /// <summary>
     /// If system(context claim) is found, and a "/" follows it, this static TextParser returns true  for that individual character
     /// </summary>
     public static readonly TextParser<string> System = Span.Regex(@"system(?=[/])")
-                               .Select(create => create.ToStringValue());
+                               .Select(level => level.ToStringValue());
 
     /// <summary>
     /// If c is found, and any of the valid subsequenet actions ([r|d|u|s]) appear after it,
@@ -35,35 +35,35 @@ public static class Lexer
     /// the equivalent of .NET's negative lookahead i.e. [^r|d|u|s]
     /// </summary>
     public static readonly TextParser<string> Create = Span.Regex(@"c(?=[r|d|u|s]*$|[r|u|d|s]*[?])")
-                               .Select(create => create.ToStringValue());
+                               .Select(action => action.ToStringValue());
 
     /// <summary>
     /// If r is found, and any of the valid subsequenet actions ([u|d|s]) appear after it,
     /// this static Text Parser returns true for that individual character
     /// </summary>
     public static readonly TextParser<string> Read = Span.Regex(@"r(?=[u|d|s]*$|[u|d|s]*[?])")
-                               .Select(create => create.ToStringValue());
+                               .Select(action => action.ToStringValue());
 
     /// <summary>
     /// If u is found, and any of the valid subsequenet actions ([d|s]) appear after it,
     /// this static Text Parser returns true for that individual character
     /// </summary>
     public static readonly TextParser<string> Update = Span.Regex(@"u(?=[d|s]*$|[d|s]*[?])")
-                               .Select(create => create.ToStringValue());
+                               .Select(action => action.ToStringValue());
 
     /// <summary>
     /// If d is found, and any of the valid subsequent actions ([s]) appear after it,
     /// this static Text Parser returns true for that individual character
     /// </summary>
     public static readonly TextParser<string> Delete = Span.Regex(@"d(?=[s]*$|[s]*[?])")
-                               .Select(create => create.ToStringValue());
+                               .Select(action => action.ToStringValue());
 
     /// <summary>
     /// If s is found that begins with a "?" or is found at the end, this Text Parser returns true
     /// for that individual character. The "?" means search but there are no search parameters (valid for bulk data query)
     /// </summary>
     public static readonly TextParser<string> Search = Span.Regex(@"s(?=[?]|$)")
-                               .Select(create => create.ToStringValue());
+                               .Select(action => action.ToStringValue());
 
     /// <summary>
     /// If the search param name is found, this Text Parser returns its value and updates the current pipeline
