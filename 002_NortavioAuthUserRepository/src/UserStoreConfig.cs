@@ -20,7 +20,7 @@ public class UserStoreConfig
     /// <summary>
     /// Allowed values: 0 .. int.MaxValue
     /// </summary>
-    public int PasswordHashIterations { get; set; } = 600_000;
+    public int PasswordHashIterations { get; set; } = AspNetIdentityConstants.PasswordHashIterationsMinimum;
 
     /// <summary>
     /// Extra claim types passed to AspNetIdentityConstants.Claims.Initialize; null or empty leaves
