@@ -31,7 +31,7 @@ namespace Nortavio.Auth.UserRepository.InMemory
 
             // The fixed database name makes every scope share one in-memory store; a per-scope
             // name would hide users seeded by the initializer from later requests.
-            builder.Services.AddDbContext<InMemoryIdentityDbContext>(options => options.UseInMemoryDatabase($"{nameof(InMemoryIdentityDbContext)}"),
+            builder.Services.AddDbContext<InMemoryIdentityDbContext>(options => options.UseInMemoryDatabase(nameof(InMemoryIdentityDbContext)),
                 ServiceLifetime.Scoped, ServiceLifetime.Scoped);
 
             builder.AddEntityFrameworkStores<InMemoryIdentityDbContext>();

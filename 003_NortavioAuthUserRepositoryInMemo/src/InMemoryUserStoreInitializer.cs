@@ -109,10 +109,10 @@ namespace Nortavio.Auth.UserRepository.InMemory
 
                                 claimsToAdd.Add(new Claim(c.Name, c.Value));
 
-                                var userClaim = c.Name.Equals("Email", System.StringComparison.OrdinalIgnoreCase) ? c.Value : default;
-                                if ((userClaim != null) && (user.Email != userClaim))
+                                var email = c.Name.Equals("Email", System.StringComparison.OrdinalIgnoreCase) ? c.Value : default;
+                                if ((email != null) && (user.Email != email))
                                 {
-                                    user.Email = userClaim;
+                                    user.Email = email;
                                 }
 
                                 // Runs once per accepted claim, even when Email did not change.
@@ -121,11 +121,11 @@ namespace Nortavio.Auth.UserRepository.InMemory
 
                             // Claims are added in one batch after the loop; an empty list is still
                             // passed when every claim was skipped.
-                            var r = await _userManager.AddClaimsAsync(user, claimsToAdd);
-                            if (!r.Succeeded)
+                            var claimsResult = await _userManager.AddClaimsAsync(user, claimsToAdd);
+                            if (!claimsResult.Succeeded)
                             {
                                 _logger.LogError("One or more errors occured while trying to add claims for user {UserName}. See the errors below", userConfig.Username);
-                                foreach (var error in r.Errors)
+                                foreach (var error in claimsResult.Errors)
                                 {
                                     _logger.LogError("{ErrorCode}: {ErrorDescription}", error.Code, error.Description);
                                 }
